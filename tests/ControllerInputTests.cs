@@ -32,7 +32,7 @@ public class ControllerInputTests
 	{
 		Game.StartInput();
 		Input.keys.Add(KeyCode.A);
-		Input.mousePosition = new Vector3(960, 810, 0);
+		Input.mousePosition = new Vector3(400, 450, 0);
 		Game.Frames(2);
 		Assert.Equal(new Vector2(-1, 0.5f), ControllerInput.GetFlyVector());
 
@@ -81,7 +81,7 @@ public class ControllerInputTests
 
 		Game.StartInput(mobile: true);
 		Input.keys.Add(KeyCode.Space);
-		Input.mousePosition = new Vector3(1920, 1080, 0);
+		Input.mousePosition = new Vector3(800, 600, 0);
 		Game.Frames(1);
 		Assert.False(ControllerInput.HaveAttachedMouse() || ControllerInput.GetFire1());
 		Assert.Equal(new Vector2(0, 0), ControllerInput.GetFlyVector());

@@ -18,6 +18,8 @@ static class Game
 		ControllerInput.Trl_Get = key => texts[key];
 		Platform.android = mobile;
 		TouchScreenKeyboard.isSupported = false;
+		Screen.width = 800;
+		Screen.height = 600;
 		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		if(LayerMask.NameToLayer("MUI") < 0)
 			LayerMask.layerNames.AddRange(new[] { "", "", "MUI", "MUIMultitouch" });
