@@ -33,6 +33,7 @@ static class Program
 		ControllerInput.Trl_Has = texts.ContainsKey;
 		ControllerInput.Trl_Get = key => texts[key];
 		ExampleScene scene = new ExampleScene();
+		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
 		ControllerInput.ForceCreate();
 		foreach(BoxCollider box in UnityEngine.Object.FindObjectsOfType<BoxCollider>().Append(scene.keyboard.GetComponent<BoxCollider>()))
 		{
@@ -54,9 +55,9 @@ static class Program
 					deltaTime = w[0] == "wait" ? float.Parse(w[1]) : deltaTime;
 					Run(w, rest, scene);
 				}
-				catch(Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException)
+				catch(Exception e)
 				{
-					Console.WriteLine("can't read: " + command.Trim());
+					Console.WriteLine("can't run \"" + command.Trim() + "\": " + e.Message);
 				}
 			}
 			Engine.Frame(deltaTime);
