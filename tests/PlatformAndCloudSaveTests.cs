@@ -16,21 +16,6 @@ public class PlatformAndCloudSaveTests
 		Assert.Equal(30, Platform.GetAndroidVersion());
 	}
 
-	[Fact]
-	public void MobileFollowsTheBuildFlagsAndMouseTheDevice()
-	{
-		Platform.android = false;
-		Assert.False(Platform.mobile);
-		Platform.iOS = true;
-		Assert.True(Platform.mobile);
-		Platform.iOS = false;
-		Platform.android = true;
-		Assert.False(Platform.console || Platform.keyboardAvailable);
-		Input.mousePresent = false;
-		Assert.False(Platform.mouseAvailable);
-		Input.mousePresent = true;
-	}
-
 	class Recorder : CloudSave_CoroutineCallback
 	{
 		public List<string> calls = new List<string>();

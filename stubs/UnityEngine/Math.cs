@@ -63,7 +63,6 @@ namespace UnityEngine
 	/// </summary>
 	public struct Quaternion
 	{
-		public float x, y, z, w;
 	}
 
 	public struct Ray

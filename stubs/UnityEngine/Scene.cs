@@ -106,8 +106,6 @@ namespace UnityEngine
 	public enum TextAlignment
 	{
 		Left,
-		Center,
-		Right,
 	}
 
 	public class TextMesh : Component
