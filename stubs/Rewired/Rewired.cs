@@ -236,7 +236,7 @@ namespace Rewired
 	public class UserData
 	{
 		internal readonly Player player = new Player();
-		public readonly List<InputAction> actions = new List<InputAction>();
+		internal readonly List<InputAction> actions = new List<InputAction>();
 		internal readonly List<string[]> joystickMaps = new List<string[]>();
 		Vector3 lastMousePosition = Input.mousePosition;
 

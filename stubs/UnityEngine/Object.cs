@@ -351,7 +351,7 @@ namespace UnityEngine
 		internal static List<GameObject> objects = new List<GameObject>();
 		internal static List<Behaviour> behaviours = new List<Behaviour>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		public static int frameCount;
+		internal static int frameCount;
 
 		/// <summary>
 		/// One frame with the input that the host set: Start, Update, coroutines, LateUpdate.
