@@ -494,7 +494,8 @@ public class MUI_InputText : MonoBehaviour {
 				touchKeyboard = TouchScreenKeyboard.Open(textBeforeCursor, emailInput ? TouchScreenKeyboardType.EmailAddress : TouchScreenKeyboardType.Default, 
 					false, false, false, passwordInput, placeholderText);
 				yield return new WaitForSeconds(.3f); //czekaj na pojawienie sie okna keyboard, aby wykonac to co ponizej (gdzys moze jest jakis event?)
-				touchKeyboard.text = textBeforeCursor;
+				if(touchKeyboard != null)
+					touchKeyboard.text = textBeforeCursor;
 			}
 		}
 		

@@ -125,6 +125,15 @@ public class MUITests
 		TouchScreenKeyboard.opened.Finish(false);
 		Game.Frames(1);
 		Assert.Equal("Alice", scene.name.textMesh.text);
+
+		// Password is clicked while Name still waits for its OS keyboard.
+		Click(300, 500);
+		Click(300, 420);
+		Game.Frames(20);
+		TouchScreenKeyboard.opened.text = "pw";
+		TouchScreenKeyboard.opened.Finish(false);
+		Game.Frames(1);
+		Assert.Equal(new[] { "Alice", "pw" }, new[] { scene.name.GetText(), scene.password.GetText() });
 	}
 
 	[Fact]
