@@ -21,8 +21,6 @@ static class Game
 		Screen.width = 800;
 		Screen.height = 600;
 		Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-		if(LayerMask.NameToLayer("MUI") < 0)
-			LayerMask.layerNames.AddRange(new[] { "", "", "MUI", "MUIMultitouch" });
 	}
 
 	public static void StartInput(bool mobile = false)
