@@ -31,7 +31,7 @@ public class Platform: UnityEngine.Object
         noIAPshop = amazonUnderground,
         noAds = amazonUnderground,
         noRewardAds = amazonUnderground,
-        testScreenshotsActive = false, //Forthescreenshotstestphase
+        testScreenshotsActive = false, //For the screenshots test phase
         testScreenshotsMobilesScale = testScreenshotsActive,
         testScreenshotsNoTripHours = testScreenshotsActive,
         testVersionWithoutSaves = false;
@@ -50,12 +50,10 @@ public class Platform: UnityEngine.Object
         if(androidVersionCached != -1) return androidVersionCached;
 
         // $ names the nested Build.VERSION class, as Java expects.
-        AndroidJavaClass versionClass = new AndroidJavaClass("android.os.Build$VERSION");
-        using (versionClass)
+        using (AndroidJavaClass versionClass = new AndroidJavaClass("android.os.Build$VERSION"))
         {
-            int value = versionClass.GetStatic<int>("SDK_INT");
-            androidVersionCached = value;
-            return value;
+            androidVersionCached = versionClass.GetStatic<int>("SDK_INT");
+            return androidVersionCached;
         }
     }
 }
