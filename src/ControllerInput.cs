@@ -356,8 +356,7 @@ public class ControllerInput : MonoBehaviour
     if(instance == null || instance.isEnabled == false || instance.rplayer == null)
       return 0;
 
-    float roll = instance.rplayer.GetAxis(eAction.HeadRoll.ToString());
-    return roll;
+    return instance.rplayer.GetAxis(eAction.HeadRoll.ToString());
   }
   
   
@@ -368,8 +367,7 @@ public class ControllerInput : MonoBehaviour
     if(instance == null || instance.isEnabled == false || instance.rplayer == null)
       return 0;
 
-    float speed = instance.rplayer.GetAxis(eAction.Speed.ToString());
-    return speed;
+    return instance.rplayer.GetAxis(eAction.Speed.ToString());
   }
   
   
