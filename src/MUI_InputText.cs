@@ -265,8 +265,7 @@ public class MUI_InputText : MonoBehaviour {
 	
 	protected string GetPastedClipboardText()
 	{
-		string pasted = string.Empty;
-		return pasted;
+		return string.Empty;
 	}
 	
 	public string GetText()
@@ -429,9 +428,9 @@ public class MUI_InputText : MonoBehaviour {
 				
 		// Cloning textMesh gives the cursor the same font, material and scale. The width of "|" is
 		// kept so the cursor can be centred on the gap between characters.
-		textMeshCursor = ((GameObject)GameObject.Instantiate(textMesh.gameObject, 
+		textMeshCursor = GameObject.Instantiate(textMesh.gameObject, 
 														textMesh.gameObject.transform.position, 
-														textMesh.gameObject.transform.rotation)).GetComponent<TextMesh>();
+														textMesh.gameObject.transform.rotation).GetComponent<TextMesh>();
 		
 		
 		textMeshCursor.gameObject.name = "Cursor";
